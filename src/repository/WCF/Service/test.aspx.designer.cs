@@ -1,0 +1,9 @@
+namespace Service
+{
+
+    public partial class test
+    {
+
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
