@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.ServiceModel;
 using System.Text;
@@ -13,11 +14,9 @@ namespace Service
     public partial class test : System.Web.UI.Page
     {
         
-        private static string storage_name = "<storage-account-name>";
-        private static string storage_key = "<storage-account-key>";
-        private static string storage_conn = "DefaultEndpointsProtocol=http;" +
-                                             "AccountName={0};" +
-                                             "AccountKey={1}";
+        private static string storage_name = ConfigurationManager.AppSettings["storage_name"];
+        private static string storage_key = ConfigurationManager.AppSettings["storage_key"];
+        private static string storage_conn = ConfigurationManager.AppSettings["storage_conn"];
         private const string ContainerName = "fileroot";
         
         protected void Page_Load(object sender, EventArgs e)
