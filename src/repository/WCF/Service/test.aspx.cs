@@ -45,7 +45,7 @@ namespace Service
             if (blockBlob.Exists())
             {
                 MemoryStream str = new MemoryStream();
-                blockBlob.DownloadToStream(str, null, null, null);
+                blockBlob.DownloadToStream(str);
 
                 str.Position = 0;
 
