@@ -38,7 +38,7 @@ namespace Service
             container.CreateIfNotExists();
 
             // Retrieve reference to the sample blob.
-            string BlobfileName = System.IO.Path.Combine(savefileDir, "계약내역.xls");
+            string BlobfileName = Path.Combine(savefileDir, "계약내역.xls");
             CloudBlockBlob blockBlob = container.GetBlockBlobReference(BlobfileName);
 
 
